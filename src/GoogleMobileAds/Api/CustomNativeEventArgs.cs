@@ -1,0 +1,14 @@
+using System;
+using GoogleMobileAds.Api;
+namespace GoogleMobileAds.Api {
+  /// <summary>
+  /// Custom native event arguments.
+  /// </summary>
+  public class CustomNativeEventArgs : EventArgs {
+    /// <summary>
+    /// Gets or sets the native ad.
+    /// </summary>
+    /// <value>The native ad.</value>
+    public CustomNativeTemplateAd nativeAd { get; set; }
+  }
+}
