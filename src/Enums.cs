@@ -53,3 +53,44 @@ public enum NormalType
 	Umbrella2,
 	Sunblock
 }
+
+/// <summary>
+/// Every tile of the grid: the plain types of NormalType in their order, then the blocking and special tiles.
+/// </summary>
+public enum TileType
+{
+	None = 0,
+	Lifesaver1,
+	Lifesaver2,
+	Flipflops1,
+	Flipflops2,
+	Flipflops3,
+	Sunglasses1,
+	Sunglasses2,
+	Sunglasses3,
+	Sunglasses4,
+	Icecream1,
+	Icecream2,
+	Starfish1,
+	Starfish2,
+	Starfish3,
+	Starfish4,
+	Bag,
+	Mask,
+	Hat,
+	Flippers,
+	Ball,
+	Camera1,
+	Camera2,
+	Umbrella1,
+	Umbrella2,
+	Sunblock,
+	Block,
+	Diamond,
+	Multicolor,
+	Bomb,
+	RowLaser,
+	ColumnLaser,
+	Timer,
+	RewardedVideoAd
+}

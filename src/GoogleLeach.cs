@@ -153,6 +153,7 @@ public class GoogleLeach : MonoBehaviour
                 {
                     mymessage += "\t" + achievement.id + " " + achievement.percentCompleted + " " + achievement.completed + " " + achievement.lastReportedDate + "\n";
                 }
+                Debug.Log(mymessage);
             }
             else
             {

@@ -272,7 +272,7 @@ public class GridManager : MonoBehaviour
 
 			if(GoogleLeach.instance)
 			{
-				GoogleLeach.instance.CheckAchievement("YOUR_TIME_MANAGEMENT_ACHIEVEMENT_ID", (int)(totalTime - time));
+				GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_take_your_time_i, (int)(totalTime - time));
 			}
 
 			if (questCompleted)
@@ -283,7 +283,7 @@ public class GridManager : MonoBehaviour
 				{
 					if(time < 1)
 					{
-						GoogleLeach.instance.CheckAchievement("YOUR_SKILLED_ACHIEVEMENT_ID", 100);
+						GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_in_the_nick_of_time, 100);
 					}
 				}
 
@@ -649,7 +649,7 @@ public class GridManager : MonoBehaviour
 
 				if(GoogleLeach.instance)
 				{
-					GoogleLeach.instance.CheckAchievement("YOUR_HIGH_ROLLER_ACHIEVEMENT_ID", diamondTiles.Count);
+					GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_diamond_digger, diamondTiles.Count);
 				}
 			}
 
@@ -1124,7 +1124,7 @@ public class GridManager : MonoBehaviour
 		public void UsedBombSkill(Vector3 p, TileItem t, string called)
 		{
 			if(GoogleLeach.instance) {
-				GoogleLeach.instance.CheckAchievement("YOUR_BOMBER_ACHIEVEMENT_ID", 1);
+				GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_bomber, 1);
 			}
 			AudioManager.instance.PlayBombSound();
 			bombAnim.gameObject.transform.position = p;
@@ -1169,7 +1169,7 @@ public class GridManager : MonoBehaviour
 		public void UsedRowLaserSkill(Vector3 p, TileItem t, string called)
 		{
 			if(GoogleLeach.instance) {
-				GoogleLeach.instance.CheckAchievement("YOUR_LASER_ACHIEVEMENT_ID", 1);
+				GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_laser_addict, 1);
 			}
 			AudioManager.instance.PlayLaserSound();
             laserRowBombAnim.gameObject.transform.position = new Vector3(0, p.y, 0);	
@@ -1209,7 +1209,7 @@ public class GridManager : MonoBehaviour
 		public void UsedColumnLaserSkill(Vector3 p, TileItem t, string called)
 		{
 			if(GoogleLeach.instance) {
-				GoogleLeach.instance.CheckAchievement("YOUR_LASER_ACHIEVEMENT_ID", 1);
+				GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_laser_addict, 1);
 			}
 			AudioManager.instance.PlayLaserSound();
             laserColumnBombAnim.gameObject.transform.position = new Vector3(p.x, 0, 0);

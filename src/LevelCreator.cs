@@ -213,13 +213,12 @@ public class LevelCreator : MonoBehaviour
 		Color sprColor = new Color(1f,1f,1f,1f);
 		
 		int i = 0;
-		// The sprite is looked up by the tile's current type while the new type comes from
-		// levelGrid, so the two are found independently.
+		// The sprite and colour are looked up by the type each tile loads from levelGrid.
 		foreach(TileItem t in gridTiles)
 		{
 			foreach(GameObject tt in allTiles)
 			{
-				if(tt.GetComponent<TileData>().tile.baseType == t.tile.baseType)
+				if(tt.GetComponent<TileData>().tile.baseType == levelGrid[i])
 				{
 					s = tt.GetComponent<TileData>().tile.img;
 					sprColor = tt.GetComponent<TileData>().tile.blipColor;

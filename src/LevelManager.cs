@@ -132,17 +132,17 @@ public class LevelManager : MonoBehaviour
 		
 		if(GoogleLeach.instance)
 		{
-			GoogleLeach.instance.PostLeaderboard("LEADERBOARD_ID_TOTAL_SCORE", lScore);
+			GoogleLeach.instance.PostLeaderboard(GPGSIds.leaderboard_overall_score, lScore);
 			
 			if(lockedLevels == 0)
 			{
-				GoogleLeach.instance.CheckAchievement("ACHIEVEMENT_ID_ALL_LEVELS", 100);
+				GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_thats_all_folks, 100);
 			}
 			
 			// 180 is the full star total expected for a complete run.
 			if(lockedLevels == 0 && lStars == 180)
 			{
-				GoogleLeach.instance.CheckAchievement("ACHIEVEMENT_ID_ALL_STARS", 100);
+				GoogleLeach.instance.CheckAchievement(GPGSIds.achievement_summer_crush_master, 100);
 			}
 		}
 		
@@ -175,6 +175,7 @@ public class LevelManager : MonoBehaviour
 		{
 			gameData = new GameData();
 			gameData.levels = new List<LevelId>();
+			GameDataToJson();
 		}
 	}
 	

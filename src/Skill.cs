@@ -216,6 +216,7 @@ public class Skill : MonoBehaviour {
 			{
 				GameInventory.instance.TakeItem("Diamond_Currency",upgradeCostDiamonds);
 				skillLevel++;
+				statIncrease = levelsData.Find (sk => sk.level == skillLevel).statIncrease;
 				// Save before InitSkills, because each skill reloads its level from the inventory.
 				SaveSkillState();
 				SkillsManager.instance.InitSkills();
