@@ -183,7 +183,7 @@ public class GridManager : MonoBehaviour
 
 				// Only plain colour types found in the level layout can be spawned. Special and
 				// blocking types come only from the drop roll.
-				if (!spawnTileTypeList.Contains(_tt) && _tt != TileType.None && _tt != TileType.Block && _tt != TileType.Diamond && _tt != TileType.Bomb && _tt != TileType.RowLaser && _tt != TileType.ColumnLaser && _tt != TileType.Timer && _tt != TileType.RewardedVideoAd)
+				if (!spawnTileTypeList.Contains(_tt) && _tt != TileType.None && _tt != TileType.Block && _tt != TileType.Diamond && _tt != TileType.Multicolor && _tt != TileType.Bomb && _tt != TileType.RowLaser && _tt != TileType.ColumnLaser && _tt != TileType.Timer && _tt != TileType.RewardedVideoAd)
 				{
 					spawnTileTypeList.Add(_tt);
 				}

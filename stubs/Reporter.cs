@@ -6,6 +6,11 @@ public class Reporter : MonoBehaviour
 {
 	int shown;
 
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+
 	public void OnGUIDraw()
 	{
 		for(; shown < Debug.messages.Count; shown++)
