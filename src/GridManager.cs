@@ -464,6 +464,7 @@ public class GridManager : MonoBehaviour
 									TileItem li = selectedList.Last();
 									li.ToggleSelectionAnimation(false);
 									selectedList.Remove(li);
+									latestTile = selectedList.Last();
 								}
 							}
 						}

@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static string loadedScene = string.Empty;
 
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -234,15 +234,20 @@ namespace UnityEngine
 
 		static MethodInfo Find(Type type, string method)
 		{
-			string key = type.FullName + "." + method;
+			Dictionary<string, MethodInfo> found;
+			if(!methods.TryGetValue(type, out found))
+			{
+				found = new Dictionary<string, MethodInfo>();
+				methods[type] = found;
+			}
 			MethodInfo mi;
-			if(!methods.TryGetValue(key, out mi))
+			if(!found.TryGetValue(method, out mi))
 			{
 				for(Type t = type; mi == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
 					mi = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 				}
-				methods[key] = mi;
+				found[method] = mi;
 			}
 			return mi;
 		}
