@@ -177,7 +177,11 @@ public class LevelCreator : MonoBehaviour
 			// Quest slots with a quantity of zero or less count as empty and are not saved.
 			if(t.gameObject.GetComponent<QuestItemEditor>().quest.quantity > 0)
 			{
-				lvl.GetComponent<Level>().level.quests.Add(t.gameObject.GetComponent<QuestItemEditor>().quest);
+				// A copy, so editing or loading the slot later leaves the saved level as it is.
+				Quest q = new Quest();
+				q.type = t.gameObject.GetComponent<QuestItemEditor>().quest.type;
+				q.quantity = t.gameObject.GetComponent<QuestItemEditor>().quest.quantity;
+				lvl.GetComponent<Level>().level.quests.Add(q);
 			}
 		}
 		

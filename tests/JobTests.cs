@@ -294,6 +294,7 @@ public class JobTests
 		Assert.DoesNotContain("[", screen);
 		Assert.Contains("Quest1/Tile(Block) Quest2/Tile(Bag)", screen);
 		Assert.Contains("Quest1=6 Quest2=10 Quest3= Level=4 Turns=20 Time=75", screen);
+		Assert.Contains("saved Level_9: turns 12, time 40, quests Bag x5", screen);
 	}
 
 	[Fact]
