@@ -82,6 +82,7 @@ public class RuleTests
 		Assert.Contains(Play.Tile(2, 2), Play.Tile(1, 1).GetRadiusTiles());
 		Assert.Equal(2, Play.Tile(1, 1).GetNearTiles().Count);
 		Assert.Equal(3, Play.Tile(8, 8).GetRadiusTiles().Count);
+		Assert.Equal(5, Play.Tile(4, 1).GetRadiusTiles().Count);
 		Assert.Equal(5, Play.Tile(8, 4).GetRadiusTiles().Count);
 		Assert.Equal(3, Play.Tile(8, 4).GetNearTiles().Count);
 		Assert.Equal(8, Play.Tile(4, 4).GetRadiusTiles().Count);
