@@ -20,14 +20,57 @@ namespace GoogleMobileAds.Api
 	{
 	}
 
-	public class RewardBasedVideoAd
+	/// <summary>
+	/// What both kinds of ad share: a load that needs an ad unit id, and a show that plays the ad once to its end.
+	/// </summary>
+	public class AdStandIn
 	{
-		internal static RewardBasedVideoAd instance;
 		bool loaded;
 
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
+
+		protected void Load(string adUnitId)
+		{
+			loaded = !string.IsNullOrEmpty(adUnitId);
+			if(!loaded && OnAdFailedToLoad != null)
+			{
+				AdFailedToLoadEventArgs args = new AdFailedToLoadEventArgs();
+				args.Message = "No ad unit id";
+				OnAdFailedToLoad(this, args);
+			}
+		}
+
+		public bool IsLoaded()
+		{
+			return loaded;
+		}
+
+		public void Show()
+		{
+			if(!loaded)
+			{
+				return;
+			}
+			loaded = false;
+			Debug.Log(GetType().Name + " played");
+			Played();
+			if(OnAdClosed != null)
+			{
+				OnAdClosed(this, EventArgs.Empty);
+			}
+		}
+
+		protected virtual void Played()
+		{
+		}
+	}
+
+	public class RewardBasedVideoAd : AdStandIn
+	{
+		internal static RewardBasedVideoAd instance;
+
+		public event EventHandler<Reward> OnAdRewarded;
 
 		public static RewardBasedVideoAd Instance
 		{
@@ -43,83 +86,30 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			loaded = InterstitialAd.Load(this, adUnitId, OnAdFailedToLoad);
+			Load(adUnitId);
 		}
 
-		public bool IsLoaded()
+		protected override void Played()
 		{
-			return loaded;
-		}
-
-		public void Show()
-		{
-			if(!loaded)
-			{
-				return;
-			}
-			loaded = false;
-			Debug.Log("Rewarded video played");
 			if(OnAdRewarded != null)
 			{
 				OnAdRewarded(this, new Reward());
 			}
-			if(OnAdClosed != null)
-			{
-				OnAdClosed(this, EventArgs.Empty);
-			}
 		}
 	}
 
-	public class InterstitialAd
+	public class InterstitialAd : AdStandIn
 	{
 		readonly string adUnitId;
-		bool loaded;
-
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdClosed;
 
 		public InterstitialAd(string adUnitId)
 		{
 			this.adUnitId = adUnitId;
 		}
 
-		internal static bool Load(object ad, string adUnitId, EventHandler<AdFailedToLoadEventArgs> failed)
-		{
-			if(!string.IsNullOrEmpty(adUnitId))
-			{
-				return true;
-			}
-			if(failed != null)
-			{
-				AdFailedToLoadEventArgs args = new AdFailedToLoadEventArgs();
-				args.Message = "No ad unit id";
-				failed(ad, args);
-			}
-			return false;
-		}
-
 		public void LoadAd(AdRequest request)
 		{
-			loaded = Load(this, adUnitId, OnAdFailedToLoad);
-		}
-
-		public bool IsLoaded()
-		{
-			return loaded;
-		}
-
-		public void Show()
-		{
-			if(!loaded)
-			{
-				return;
-			}
-			loaded = false;
-			Debug.Log("Interstitial video played");
-			if(OnAdClosed != null)
-			{
-				OnAdClosed(this, EventArgs.Empty);
-			}
+			Load(adUnitId);
 		}
 	}
 }

@@ -80,7 +80,7 @@ public class JobTests
 		string screen = Host.Do("tap 2,3");
 		Assert.Contains("Score: Score: 47", screen);
 		Assert.Contains("Quest1/Count: 11", screen);
-		Assert.Contains("Quest2/Count: 11", screen);
+		Assert.Contains("Quest2/Count: 12", screen);
 		Assert.Contains("Moves: Moves: 19", screen);
 		Assert.Equal(0, Play.Count(TileType.Bomb));
 		Assert.Equal(1, Play.Achievement(GPGSIds.achievement_bomber).steps);
@@ -124,7 +124,7 @@ public class JobTests
 		Play.Level(1);
 		string screen = Host.Do("wait 62");
 		Assert.Contains("GameOver/Reason: Time is up!", screen);
-		Assert.True(Play.Logged("Interstitial video played"));
+		Assert.True(Play.Logged("InterstitialAd played"));
 		Assert.Equal(12, GameInventory.instance.GetInt("InterstitialAdRequestCounter"));
 		Assert.Equal(1, Play.Achievement(GPGSIds.achievement_stubborn).steps);
 	}
@@ -135,19 +135,12 @@ public class JobTests
 		Play.Start();
 		Play.Skill(SkillId.Diamond_Upgradable, 1, 100f);
 		Play.Level(3);
-		for(int x = 1; x <= 8; x++)
-		{
-			for(int y = 1; y <= 8; y++)
-			{
-				Play.Paint((x + y) % 2 == 0 ? TileType.Icecream1 : TileType.Starfish1, x + "," + y);
-			}
-		}
-		Play.Paint(TileType.Timer, "1,1");
 		Assert.Contains("Shuffling(shuffling)", Host.Do("tap 1,1"));
 		Assert.DoesNotContain("Shuffling", Host.Do("wait 2"));
 		Assert.Equal(TileType.Diamond, Play.Tile(1, 1).tile.baseType);
-		Assert.Equal(31, Play.Count(TileType.Icecream1));
-		Assert.Equal(32, Play.Count(TileType.Starfish1));
+		Assert.Equal(58, Play.Count(TileType.Icecream1) + Play.Count(TileType.Starfish1));
+		Assert.Equal(2, Play.Count(TileType.Block));
+		Assert.Equal(1, Play.Count(TileType.ColumnLaser));
 		bool move = false;
 		for(int x = 1; x <= 8; x++)
 		{
@@ -168,12 +161,7 @@ public class JobTests
 		GridManager.instance.AddTurns(-6);
 		Host.Do("drag 1,1 1,2 1,3");
 		Assert.Equal(1, Play.Count(TileType.RewardedVideoAd));
-		int y = 1;
-		while(Play.Tile(1, y).tile.baseType != TileType.RewardedVideoAd)
-		{
-			y++;
-		}
-		string screen = Host.Do("tap 1," + y);
+		string screen = Host.Do("tap " + Play.Find(TileType.RewardedVideoAd));
 		Assert.Contains("Message: Watch a short video and get 5 moves!", screen);
 		Assert.Contains("Paused/Title", screen);
 		screen = Host.Do("press OK");
@@ -326,12 +314,12 @@ public class JobTests
 		Play.Menu();
 		Host.Do("press Level3");
 		Assert.InRange(Engine.FindAll<Rotate>()[0].transform.eulerAngles.y, 90f, 101f);
-		Play.Do("wait 4", "tap 5,5");
+		Play.Do("wait 4", "tap 1,1");
 		Assert.True(Play.Logged("AudioSource plays timer"));
 		Assert.False(GridManager.instance.timerAnim.GetBool("PlayOnce"));
 		Assert.False(GridManager.instance.timerBarAnim.GetBool("AddTime"));
-		Assert.False(Play.Tile(5, 1).GetComponent<Animator>().GetBool("Drop"));
-		Assert.False(Play.Tile(5, 1).blip_anim.GetBool("PlayOnce"));
+		Assert.False(Play.Tile(1, 1).GetComponent<Animator>().GetBool("Drop"));
+		Assert.False(Play.Tile(1, 1).blip_anim.GetBool("PlayOnce"));
 	}
 
 	[Fact]

@@ -76,6 +76,24 @@ static class Play
 		}
 	}
 
+	/// <summary>
+	/// Where the first tile of the type is, as "x,y".
+	/// </summary>
+	public static string Find(TileType type)
+	{
+		for(int x = 1; x <= 8; x++)
+		{
+			for(int y = 1; y <= 8; y++)
+			{
+				if(Tile(x, y).tile.baseType == type)
+				{
+					return x + "," + y;
+				}
+			}
+		}
+		return null;
+	}
+
 	public static int Count(TileType type)
 	{
 		int n = 0;

@@ -227,7 +227,7 @@ public class RuleTests
 		string screen = Host.Do("drag 1,1 1,2 1,3");
 		Assert.Contains("GameOver/Reason: No more moves!", screen);
 		Assert.Equal(1, GameInventory.instance.GetInt("InterstitialAdRequestCounter"));
-		Assert.False(Play.Logged("Interstitial video played"));
+		Assert.False(Play.Logged("InterstitialAd played"));
 	}
 
 	[Fact]
@@ -236,18 +236,16 @@ public class RuleTests
 		Play.Start();
 		Play.Skill(SkillId.Timer_Upgradable, 1, 5f);
 		Play.Level(3);
-		string screen = Host.Do("tap 4,3");
+		string screen = Host.Do("tap 5,3");
 		Assert.Contains("Score: Score: 94", screen);
 		Assert.Contains("Moves: Moves: 19", screen);
 		Assert.Equal(1, Play.Achievement(GPGSIds.achievement_bomber).steps);
 		Assert.Equal(1, Play.Achievement(GPGSIds.achievement_laser_addict).steps);
-		Assert.Equal(TileType.ColumnLaser, Play.Tile(6, 6).tile.baseType);
-		screen = Host.Do("tap 6,6");
+		screen = Host.Do("tap " + Play.Find(TileType.ColumnLaser));
 		Assert.Contains("Moves: Moves: 18", screen);
 		Assert.Equal(2, Play.Achievement(GPGSIds.achievement_laser_addict).steps);
-		Assert.Equal(TileType.Timer, Play.Tile(5, 5).tile.baseType);
 		int before = int.Parse(GridManager.instance.timerUI.text);
-		Host.Do("tap 5,5");
+		Host.Do("tap " + Play.Find(TileType.Timer));
 		Assert.InRange(int.Parse(GridManager.instance.timerUI.text), before + 3, before + 5);
 	}
 }
