@@ -202,12 +202,12 @@ namespace UnityEngine
 		/// <summary>
 		/// Calls a method without parameters by name, private ones too; an exception is logged, as Unity does.
 		/// </summary>
-		internal static bool Call(MonoBehaviour target, string method)
+		internal static void Call(MonoBehaviour target, string method)
 		{
 			MethodInfo mi = Find(target.GetType(), method);
 			if(mi == null)
 			{
-				return false;
+				return;
 			}
 			try
 			{
@@ -217,7 +217,6 @@ namespace UnityEngine
 			{
 				Debug.LogError(e.InnerException);
 			}
-			return true;
 		}
 
 		internal static void SendMessage(GameObject go, string method)
