@@ -214,19 +214,14 @@ public static class Host
 		Transform grid = Grid();
 		if(grid != null)
 		{
-			for(int y = 0; y < 8; y++)
+			Rows(s, "  ", (x, y) =>
 			{
-				string row = string.Empty;
-				for(int x = 0; x < 8; x++)
-				{
-					Transform tile = grid.GetChild(x).GetChild(y);
-					string type = tile.GetComponent<TileItem>().tile.baseType.ToString();
-					Sprite sprite = tile.GetChild(0).GetComponent<Image>().sprite;
-					// A tile whose image is not its type's shows both.
-					row += (sprite == null || sprite.name == type ? type : type + "[" + sprite.name + "]").PadRight(12);
-				}
-				s.AppendLine("  " + row.TrimEnd());
-			}
+				Transform tile = grid.GetChild(x).GetChild(y);
+				string type = tile.GetComponent<TileItem>().tile.baseType.ToString();
+				Sprite sprite = tile.GetChild(0).GetComponent<Image>().sprite;
+				// A tile whose image is not its type's shows both.
+				return sprite == null || sprite.name == type ? type : type + "[" + sprite.name + "]";
+			});
 		}
 		foreach(Text t in Engine.FindAll<Text>())
 		{
@@ -278,17 +273,28 @@ public static class Host
 				quests += " " + q.type + " x" + q.quantity;
 			}
 			s.AppendLine("  saved " + level.gameObject.name + ": turns " + level.level.turns + ", time " + level.level.time + ", quests" + quests);
-			for(int y = 0; y < 8 && level.level.grid.Count == 64; y++)
+			if(level.level.grid.Count == 64)
 			{
-				string row = string.Empty;
-				for(int x = 0; x < 8; x++)
-				{
-					row += level.level.grid[x * 8 + y].ToString().PadRight(12);
-				}
-				s.AppendLine("    " + row.TrimEnd());
+				Rows(s, "    ", (x, y) => level.level.grid[x * 8 + y].ToString());
 			}
 		}
 		return s.ToString();
+	}
+
+	/// <summary>
+	/// Eight rows of eight cells, column x and row y from 0, row 0 on top.
+	/// </summary>
+	static void Rows(StringBuilder s, string indent, Func<int, int, string> cell)
+	{
+		for(int y = 0; y < 8; y++)
+		{
+			string row = string.Empty;
+			for(int x = 0; x < 8; x++)
+			{
+				row += cell(x, y).PadRight(12);
+			}
+			s.AppendLine(indent + row.TrimEnd());
+		}
 	}
 
 	static GameObject Make(string name, Transform parent)

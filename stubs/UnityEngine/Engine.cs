@@ -82,7 +82,7 @@ namespace UnityEngine
 				{
 					if(i.repeat < 0f)
 					{
-						invokes.Remove(i);
+						i.cancelled = true;
 					}
 					i.due += i.repeat;
 					Call(i.owner, i.method);
