@@ -74,6 +74,10 @@ public static class Host
 				{
 					return "no grid here\n";
 				}
+				if(Covered())
+				{
+					return "the grid is covered\n";
+				}
 				Drag(words);
 				break;
 			case "type":
@@ -108,7 +112,7 @@ public static class Host
 		if(name.StartsWith("Tile/"))
 		{
 			SelectTile tile = Engine.FindAll<SelectTile>().Find(t => t.type.ToString() == name.Substring(5) && Visible(t.gameObject));
-			if(tile == null)
+			if(tile == null || Message())
 			{
 				return false;
 			}
@@ -199,9 +203,26 @@ public static class Host
 		return true;
 	}
 
+	/// <summary>
+	/// While the message is shown, its canvas takes the pointer: only its own buttons can be pressed.
+	/// </summary>
 	static bool Pressable(GameObject go)
 	{
-		return go && Visible(go) && go.GetComponent<Button>().interactable;
+		return go && Visible(go) && go.GetComponent<Button>().interactable && (!Message() || go.transform.parent == MessageManager.instance.transform);
+	}
+
+	static bool Message()
+	{
+		return MessageManager.instance && MessageManager.instance.messangerCanvas.enabled;
+	}
+
+	/// <summary>
+	/// In InGame the message and the game's panels lie over the grid, so no tile gets a pointer event.
+	/// </summary>
+	static bool Covered()
+	{
+		GameManager game = GameManager.instance;
+		return GridManager.instance && (Message() || game.pausePanel.activeSelf || game.levelCompletePanel.activeSelf || game.gameOverPanel.activeSelf);
 	}
 
 	/// <summary>
@@ -250,7 +271,10 @@ public static class Host
 		}
 		foreach(SelectTile tile in Engine.FindAll<SelectTile>())
 		{
-			names.Add("Tile/" + tile.type);
+			if(!Message())
+			{
+				names.Add("Tile/" + tile.type);
+			}
 		}
 		s.AppendLine("  press: " + string.Join(" ", names));
 		names.Clear();
@@ -282,16 +306,26 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Eight rows of eight cells, column x and row y from 0, row 0 on top.
+	/// Eight rows of eight cells, column x and row y from 0, row 0 on top; every cell keeps a space after it.
 	/// </summary>
 	static void Rows(StringBuilder s, string indent, Func<int, int, string> cell)
 	{
+		string[,] cells = new string[8, 8];
+		int width = 12;
+		for(int y = 0; y < 8; y++)
+		{
+			for(int x = 0; x < 8; x++)
+			{
+				cells[x, y] = cell(x, y);
+				width = Math.Max(width, cells[x, y].Length + 1);
+			}
+		}
 		for(int y = 0; y < 8; y++)
 		{
 			string row = string.Empty;
 			for(int x = 0; x < 8; x++)
 			{
-				row += cell(x, y).PadRight(12);
+				row += cells[x, y].PadRight(width);
 			}
 			s.AppendLine(indent + row.TrimEnd());
 		}

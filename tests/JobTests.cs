@@ -124,6 +124,11 @@ public class JobTests
 		Play.Level(1);
 		string screen = Host.Do("wait 62");
 		Assert.Contains("GameOver/Reason: Time is up!", screen);
+		Assert.Equal("the grid is covered\n", Play.Do("drag 1,1 1,2 1,3 1,4 1,5 1,6 1,7 1,8", "drag 2,1 2,2 2,3 2,4"));
+		Assert.DoesNotContain("Level complete!", Host.Do("show"));
+		GameData saved = JsonMapper.ToObject<GameData>(GameInventory.instance.GetValue("GameData"));
+		Assert.Equal(0, saved.levelProgress);
+		Assert.Empty(saved.levels);
 		Assert.True(Play.Logged("InterstitialAd played"));
 		Assert.Equal(12, GameInventory.instance.GetInt("InterstitialAdRequestCounter"));
 		Assert.Equal(1, Play.Achievement(GPGSIds.achievement_stubborn).steps);
