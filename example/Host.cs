@@ -111,8 +111,8 @@ public static class Host
 	{
 		if(name.StartsWith("Tile/"))
 		{
-			SelectTile tile = Engine.FindAll<SelectTile>().Find(t => t.type.ToString() == name.Substring(5) && Visible(t.gameObject));
-			if(tile == null || Message())
+			SelectTile tile = Engine.FindAll<SelectTile>().Find(t => t.type.ToString() == name.Substring(5) && Pressable(t.gameObject));
+			if(tile == null)
 			{
 				return false;
 			}
@@ -271,7 +271,7 @@ public static class Host
 		}
 		foreach(SelectTile tile in Engine.FindAll<SelectTile>())
 		{
-			if(!Message())
+			if(Pressable(tile.gameObject))
 			{
 				names.Add("Tile/" + tile.type);
 			}
