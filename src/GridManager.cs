@@ -1016,11 +1016,11 @@ public class GridManager : MonoBehaviour
 		/// <param name="numberOfTiles">Number of tiles.</param>
         void IncreaseScore(int numberOfTiles)
         {
-            // Three tiles score 5. Each extra tile up to 12 adds 7, so 8 tiles give 5+7*5=40. From
-            // 13 tiles on each extra tile adds 12, so 13 tiles give 5+12*10=125.
+            // Three tiles or fewer score 5. Each extra tile up to 12 adds 7, so 8 tiles give 5+7*5=40.
+            // From 13 tiles on each extra tile adds 12, so 13 tiles give 5+12*10=125.
             int _t = numberOfTiles - 3;
 
-            if (_t == 0)
+            if (_t <= 0)
             {
                 score += 5;
             }
