@@ -243,12 +243,6 @@ public class TileItem : MonoBehaviour {
 			TileItem t8 = transform.parent.GetChild ((int)tile.gridPoint.y).gameObject.GetComponent<TileItem> ();
 			nearList.Add (t8);
 		}
-		// Side effect: each neighbour is shrunk to half scale, and this method never restores it.
-		foreach (TileItem nearTile in nearList) 
-		{
-			nearTile.gameObject.transform.localScale = new Vector3(0.5f,0.5f,0.5f);
-		}
-
 		return nearList;
 	}
 	public void ToggleSelectionAnimation(bool f)
