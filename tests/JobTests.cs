@@ -70,6 +70,7 @@ public class JobTests
 		Assert.Contains("Moves: Moves: 19", screen);
 		Assert.Equal(blocks - 2, Play.Count(TileType.Block));
 		Assert.Equal(0, Play.Count(TileType.None));
+		Assert.Equal(1f, Play.Tile(2, 2).transform.localScale.x);
 	}
 
 	[Fact]
@@ -140,7 +141,9 @@ public class JobTests
 		Play.Start();
 		Play.Skill(SkillId.Diamond_Upgradable, 1, 100f);
 		Play.Level(3);
-		Assert.Contains("Shuffling(shuffling)", Host.Do("tap 1,1"));
+		string screen = Host.Do("tap 1,1");
+		Assert.Contains("Shuffling(shuffling)", screen);
+		Assert.Contains("Score: Score: 5", screen);
 		Assert.DoesNotContain("Shuffling", Host.Do("wait 2"));
 		Assert.Equal(TileType.Diamond, Play.Tile(1, 1).tile.baseType);
 		Assert.Equal(58, Play.Count(TileType.Icecream1) + Play.Count(TileType.Starfish1));
