@@ -133,8 +133,9 @@ public class GoogleLeach : MonoBehaviour
     LeaderboardCollection.Public,
     LeaderboardTimeSpan.AllTime, (data) =>
     {
-        // Ranks 1 to 5 unlock the pantheon achievement by reporting 100 percent progress.
-        if (data.PlayerScore.rank <= 5)
+        // Ranks 1 to 5 unlock the pantheon achievement by reporting 100 percent progress. A player
+        // with no score has no rank.
+        if (data.PlayerScore != null && data.PlayerScore.rank > 0 && data.PlayerScore.rank <= 5)
         {
             CheckAchievement(ACH_SUMMER_CRUSH_PANTHEON, 100);
         }
