@@ -7,21 +7,21 @@ using UnityEngine.UI;
 
 public class GoogleLeach : MonoBehaviour
 {
-    const string ACH_TUTORIAL = "YOUR_ACHIEVEMENT_ID_TUTORIAL";
-    const string ACH_THATS_ALL_FOLKS = "YOUR_ACHIEVEMENT_ID_THATS_ALL_FOLKS";
-    const string ACH_SUMMER_CRUSH_MASTER = "YOUR_ACHIEVEMENT_ID_SUMMER_CRUSH_MASTER";
-    const string ACH_STUBBORN = "YOUR_ACHIEVEMENT_ID_STUBBORN";
-    const string ACH_TAKE_YOUR_TIME_I = "YOUR_ACHIEVEMENT_ID_TAKE_YOUR_TIME_I";
-    const string ACH_TAKE_YOUR_TIME_II = "YOUR_ACHIEVEMENT_ID_TAKE_YOUR_TIME_II";
-    const string ACH_TAKE_YOUR_TIME_III = "YOUR_ACHIEVEMENT_ID_TAKE_YOUR_TIME_III";
-    const string ACH_DIAMOND_DIGGER = "YOUR_ACHIEVEMENT_ID_DIAMOND_DIGGER";
-    const string ACH_BOMBER = "YOUR_ACHIEVEMENT_ID_BOMBER";
-    const string ACH_IN_THE_NICK_OF_TIME = "YOUR_ACHIEVEMENT_ID_IN_THE_NICK_OF_TIME";
-    const string ACH_COMEBACK = "YOUR_ACHIEVEMENT_ID_COMEBACK";
-    const string ACH_LASER_ADDICT = "YOUR_ACHIEVEMENT_ID_LASER_ADDICT";
-    const string ACH_SUMMER_CRUSH_PANTHEON = "YOUR_ACHIEVEMENT_ID_SUMMER_CRUSH_PANTHEON";
+    const string ACH_TUTORIAL = GPGSIds.achievement_tutorial;
+    const string ACH_THATS_ALL_FOLKS = GPGSIds.achievement_thats_all_folks;
+    const string ACH_SUMMER_CRUSH_MASTER = GPGSIds.achievement_summer_crush_master;
+    const string ACH_STUBBORN = GPGSIds.achievement_stubborn;
+    const string ACH_TAKE_YOUR_TIME_I = GPGSIds.achievement_take_your_time_i;
+    const string ACH_TAKE_YOUR_TIME_II = GPGSIds.achievement_take_your_time_ii;
+    const string ACH_TAKE_YOUR_TIME_III = GPGSIds.achievement_take_your_time_iii;
+    const string ACH_DIAMOND_DIGGER = GPGSIds.achievement_diamond_digger;
+    const string ACH_BOMBER = GPGSIds.achievement_bomber;
+    const string ACH_IN_THE_NICK_OF_TIME = GPGSIds.achievement_in_the_nick_of_time;
+    const string ACH_COMEBACK = GPGSIds.achievement_comeback;
+    const string ACH_LASER_ADDICT = GPGSIds.achievement_laser_addict;
+    const string ACH_SUMMER_CRUSH_PANTHEON = GPGSIds.achievement_summer_crush_pantheon;
 
-    const string LEAD_OVERALL_SCORE = "YOUR_LEADERBOARD_ID_OVERALL_SCORE";
+    const string LEAD_OVERALL_SCORE = GPGSIds.leaderboard_overall_score;
 
     private static GoogleLeach googleLA_instance;
 
