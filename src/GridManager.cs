@@ -109,7 +109,7 @@ public class GridManager : MonoBehaviour
 
 		void Start ()
 		{
-			allTiles = Resources.LoadAll<GameObject> ("Tiles") as GameObject[];
+			allTiles = Resources.LoadAll<GameObject> ("Tiles");
 
 			levelSuffix = GameInventory.instance.GetValue("SelectedLevel");
 
@@ -247,8 +247,7 @@ public class GridManager : MonoBehaviour
 			var jsonValue = GameInventory.instance.GetValue(upgreadableId);
 
 			// upgradable json to skilldata
-			var skillData = new SkillData();
-			skillData = JsonMapper.ToObject<SkillData>(jsonValue);
+			var skillData = JsonMapper.ToObject<SkillData>(jsonValue);
 
 			return skillData.statIncrease;
 		}
@@ -815,12 +814,9 @@ public class GridManager : MonoBehaviour
             List<TileType> tilesList = new List<TileType>();
             foreach(TileItem ti in grid)
             {
-                TileType tt = TileType.None;
-                tt = ti.tile.baseType;
-                tilesList.Add(tt);
+                tilesList.Add(ti.tile.baseType);
             }
 
-            List<TileItem> used_tiles = new List<TileItem>();
             // Types are drawn without replacement from the tiles' own types, so the count of each
             // type stays the same.
             foreach (TileItem ti in grid)
@@ -1136,8 +1132,7 @@ public class GridManager : MonoBehaviour
 			if (called == "self") 
 			{
 				selectedList.Add(t);
-				List<TileItem> _tlist = new List<TileItem>();
-				_tlist = t.GetRadiusTiles();
+				List<TileItem> _tlist = t.GetRadiusTiles();
 				foreach(TileItem _ti in _tlist) 
 				{
 					if(_ti.tile.baseType != TileType.None) {
@@ -1150,8 +1145,7 @@ public class GridManager : MonoBehaviour
 				List<TileItem> _tlist = new List<TileItem>();
 				_tlist.Add(t);
 				
-				List<TileItem> _ttlist = new List<TileItem>();
-				_ttlist = t.GetRadiusTiles();
+				List<TileItem> _ttlist = t.GetRadiusTiles();
 				foreach(TileItem _ti in _ttlist) {
 					if(_ti.tile.baseType != TileType.None) {
 						_tlist.Add(_ti);
@@ -1178,8 +1172,7 @@ public class GridManager : MonoBehaviour
 
             if (called == "self") {
 				selectedList.Add(t);
-				List<TileItem> _tlist = new List<TileItem>();
-				_tlist = t.GetRowTiles();
+				List<TileItem> _tlist = t.GetRowTiles();
 				foreach(TileItem _ti in _tlist) {
 					if(_ti.tile.baseType != TileType.None) {
 						selectedList.Add(_ti);
@@ -1190,8 +1183,7 @@ public class GridManager : MonoBehaviour
 				List<TileItem> _tlist = new List<TileItem>();
 				_tlist.Add(t);
 				
-				List<TileItem> _ttlist = new List<TileItem>();
-				_ttlist = t.GetRowTiles();
+				List<TileItem> _ttlist = t.GetRowTiles();
 				foreach(TileItem _ti in _ttlist) {
 					if(_ti.tile.baseType != TileType.None) {
 						_tlist.Add(_ti);
@@ -1218,8 +1210,7 @@ public class GridManager : MonoBehaviour
 
 			if (called == "self") {
 				selectedList.Add(t);
-				List<TileItem> _tlist = new List<TileItem>();
-				_tlist = t.GetColumnTiles();
+				List<TileItem> _tlist = t.GetColumnTiles();
 				foreach(TileItem _ti in _tlist) {
 					if(_ti.tile.baseType != TileType.None) {
 						selectedList.Add(_ti);
@@ -1230,8 +1221,7 @@ public class GridManager : MonoBehaviour
 				List<TileItem> _tlist = new List<TileItem>();
 				_tlist.Add(t);
 				
-				List<TileItem> _ttlist = new List<TileItem>();
-				_ttlist = t.GetColumnTiles();
+				List<TileItem> _ttlist = t.GetColumnTiles();
 				foreach(TileItem _ti in _ttlist) {
 					if(_ti.tile.baseType != TileType.None) {
 						_tlist.Add(_ti);
