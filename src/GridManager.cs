@@ -211,15 +211,15 @@ public class GridManager : MonoBehaviour
 
 			// create tiles
 			int _cx = 1, _cy = 1;
-			int rand = 0;
+			int index = 0;
 			foreach (var _ti in all_tiles)
 			{
 				_ti.ClearAnimationState();
 
-				Sprite _s = GetTileSprite(tiles[rand]);
-				Color _c = GetTileColor(tiles[rand]);
+				Sprite _s = GetTileSprite(tiles[index]);
+				Color _c = GetTileColor(tiles[index]);
 
-				_ti.SetupColor(tiles[rand], _s, _c);
+				_ti.SetupColor(tiles[index], _s, _c);
 				_ti.tile.siblingIndex = _ti.transform.GetSiblingIndex();
 
 				_ti.tile.gridPoint = new Vector2(_cx, _cy);
@@ -229,7 +229,7 @@ public class GridManager : MonoBehaviour
 					_cy = 1;
 					_cx++;
 				}
-				rand++;
+				index++;
 			}
 
 			JsonToGameData();
