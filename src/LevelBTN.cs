@@ -117,9 +117,8 @@ public class LevelBTN : MonoBehaviour
 			
 			// Reads the saved progress fresh instead of using LevelManager's copy, so the new
 			// entry is added to what is stored.
-			GameData gameData = new GameData();
 			string JsonString = GameInventory.instance.GetValue("GameData");
-			gameData = JsonMapper.ToObject<GameData> (JsonString);
+			GameData gameData = JsonMapper.ToObject<GameData> (JsonString);
 			
 			LevelId newLevel = new LevelId();
 			newLevel.id = level;
